@@ -11,7 +11,7 @@ public class Eval : Microsoft.JScript.INeedEngine
     [JSFunction(JSFunctionAttributeEnum.HasStackFrame)]
     public virtual object Evaluate(string code, object[] values)
     {
-        object result = default(object);
+        object result = null;
 
         // Pushes a frame with three local slots so the evaluated script runs inside a method
         // scope; the finally below must pop it.
